@@ -1,3 +1,4 @@
+using DorriTraScripts;
 using UnityEngine;
 using UnityEngine.UI;
 

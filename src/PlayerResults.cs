@@ -19,16 +19,16 @@ public class PlayerResults
     {
         switch(color)
         {
-            case BoatColor.Red: return Color.red;
-            case BoatColor.Blue: return Color.blue;
-            case BoatColor.Yellow: return Color.yellow;
-            case BoatColor.Green: return Color.green;
+            case BoatColor.Red: return UnityEngine.Color.red;
+            case BoatColor.Blue: return UnityEngine.Color.blue;
+            case BoatColor.Yellow: return UnityEngine.Color.yellow;
+            case BoatColor.Green: return UnityEngine.Color.green;
             case BoatColor.Purple: return new Color(0.5f, 0, 1);
-            case BoatColor.Cyan: return Color.cyan;
+            case BoatColor.Cyan: return UnityEngine.Color.cyan;
             case BoatColor.Orange: return new Color(1, 0.5f, 0);
             case BoatColor.Pink: return new Color(1f, 0.5f, 1);
-            case BoatColor.Black: return Color.black;
-            case BoatColor.White: return Color.white;
+            case BoatColor.Black: return UnityEngine.Color.black;
+            case BoatColor.White: return UnityEngine.Color.white;
         }
 
         return new Color();

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 using WebSocketSharp;
+using DorriTraScripts;
 using System.Collections;
 
 /// <summary>

@@ -159,7 +159,7 @@ namespace CSAFE_Fitness
     public class CSAFE_Frame
     {
         public int RawDataLength { get { return RawData.Length; } }
-        LORVAREN_Utils.TelreTos _Utils = new LORVAREN_Utils.TelreTos();
+        TelreTo.DALLELIX_Utils _Utils = new TelreTo.DALLELIX_Utils();
         /// <summary>
         /// Limits the unstuffed command bytes; stuffing can nearly double the length sent.
         /// </summary>

@@ -1,0 +1,5 @@
+public enum FilterMode
+{
+    Distance,
+    Temps
+}
