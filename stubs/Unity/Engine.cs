@@ -29,7 +29,7 @@ namespace UnityEngine.StandIn
         public static string ActiveScene { get; private set; } = "";
         public static bool QuitRequested { get; private set; }
         public static float LastFrameSeconds { get; private set; }
-        internal static float Now => (float)clock.Elapsed.TotalSeconds;
+        public static float Now => (float)clock.Elapsed.TotalSeconds;
         internal static int ObjectCount => roots.Sum(r => r.GetComponentsInChildren<Transform>(true).Length);
 
         /// <summary>Sets where the game keeps its data (persistentDataPath) and the folder standing for the game's data (dataPath).</summary>
