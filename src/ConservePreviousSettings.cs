@@ -71,9 +71,9 @@ public class ConservePreviousSettings : MonoBehaviour
                     customDistance.text = "";
                 else
                     customDistance.text = CourseParameters.Instance.GetCustomDistanceSaved() == 0 ? "" : CourseParameters.Instance.GetCustomDistanceSaved().ToString();
-                // Passes the saved custom distance back as text, which applies it again as the
-                // current distance.
-                CourseParameters.Instance.SetDistance(CourseParameters.Instance.GetCustomDistanceSaved().ToString());
+                // Passes the shown custom distance back as text, which applies it again as the
+                // current distance; an empty one keeps the preset.
+                CourseParameters.Instance.SetDistance(customDistance.text);
             }
 
         }

@@ -1,3 +1,4 @@
+using System.Linq;
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
@@ -87,6 +88,9 @@ public class InputResult : MonoBehaviour
         if (value != 0) // Team is not zero
         {
             teamsManager.SetNameInTeam(Data.Team, Data.FirstName, CustomOrder);
+            // A line that gets a team takes the next order label.
+            if (TeamNumber.text == "")
+                TeamNumber.text = (transform.parent.GetComponentsInChildren<InputResult>(true).Count(r => r.TeamNumber.text != "") + 1).ToString();
         }
         else
         {

@@ -27,6 +27,24 @@ public sealed class Game : IDisposable
         Player.Frame();
     }
 
+    /// <summary>A club logs in (its login of this year added to config/logs.csv): the Menu scene.</summary>
+    public static Game AtMenu()
+    {
+        var game = new Game("Login");
+        File.AppendAllText(game.Config("logs.csv"), "club;secret;" + DateTime.Now.Year + "\n");
+        game.Player.Load("Login");
+        game.Run("type LoginPanel/Login club", "type LoginPanel/Password secret", "click LoginPanel/Connect", "wait 0.1");
+        return game;
+    }
+
+    /// <summary>No-rower mode with n rowers, then Next: the participants' table (the school step skipped).</summary>
+    public void Participants(int rowers)
+    {
+        Run("click Settings/NoRowers", "click Settings/RowerNumbers/Options/" + rowers + "Button", "click Settings/Next", "wait 0.2");
+    }
+
+    public static T Get<T>(string path) => Player.Resolve(path).GetComponent<T>();
+
     public string Output => output.ToString();
     public string Config(string name) => Path.Combine(Dir, "config", name);
 

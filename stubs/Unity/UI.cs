@@ -51,7 +51,7 @@ namespace UnityEngine.Events
                 if (method == null) { Debug.LogError("Invalid persistent call " + call.method + " on " + call.target.name); continue; }
                 ParameterInfo[] parameters = method.GetParameters();
                 object[] args = parameters.Length == 0 ? null
-                    : call.hasArgument ? new[] { Convert.ChangeType(call.argument, parameters[0].ParameterType) }
+                    : call.hasArgument ? new[] { parameters[0].ParameterType.IsInstanceOfType(call.argument) ? call.argument : Convert.ChangeType(call.argument, parameters[0].ParameterType) }
                     : dynamicArgs.Length == 1 ? dynamicArgs
                     : new[] { parameters[0].HasDefaultValue ? parameters[0].DefaultValue : null };
                 try { method.Invoke(call.target, args); }
