@@ -160,12 +160,12 @@ public class SaveLoadMenu : MonoBehaviour
 				int i = 1;
 				while (File.Exists(importedFilePath)){
 					// The first clash adds "-1" after cutting ".csv" (4 chars). Later clashes cut
-					// "-N.csv" (5 chars), which only works for one-digit N. For example, a.csv
+					// "-N.csv" (6 chars), which only works for one-digit N. For example, a.csv
 					// becomes a-1.csv, then a-2.csv.
 					if (i == 1){
 						importedFilePath = importedFilePath.Substring(0, importedFilePath.Length - 4) + "-" + 1 + ".csv";
 					} else {
-						importedFilePath = importedFilePath.Substring(0, importedFilePath.Length - 5) + "-" + i + ".csv";
+						importedFilePath = importedFilePath.Substring(0, importedFilePath.Length - 6) + "-" + i + ".csv";
 					}
 					i++;
 				}

@@ -234,8 +234,8 @@ static partial class Scenes
         GameObject list = Go("List", saveLoad);
         list.AddComponent<VerticalLayoutGroup>();
         menu.listContent = (RectTransform)list.transform;
-        menu.actionButtonLabel = Button(saveLoad, "Action", "", Call(menu, "Action")).GetComponentInChildren<TextMeshProUGUI>();
-        menu.importExportButtonLabel = Button(saveLoad, "ImportExport", "", Call(menu, "ImportExport")).GetComponentInChildren<TextMeshProUGUI>();
+        menu.actionButtonLabel = Button(saveLoad, "Action", "", Call(menu, "Action")).GetComponentInChildren<TextMeshProUGUI>(true);
+        menu.importExportButtonLabel = Button(saveLoad, "ImportExport", "", Call(menu, "ImportExport")).GetComponentInChildren<TextMeshProUGUI>(true);
         Button(saveLoad, "Delete", "Supprimer", Call(menu, "Delete"));
         Button(saveLoad, "Close", "Fermer", Call(menu, "Close"));
 
@@ -301,8 +301,8 @@ static partial class Scenes
         GameObject add = Go("Add", sponsors), remove = Go("Remove", sponsors);
         for (int n = 1; n <= 4; n++)
         {
-            Button(add, n.ToString(), "Ajouter " + n, Call(manager, "AddSponsor", n));
-            Button(remove, n.ToString(), "Retirer " + n, Call(manager, "RemoveSponsor", n));
+            Button(add, "Add" + n, "Ajouter " + n, Call(manager, "AddSponsor", n));
+            Button(remove, "Remove" + n, "Retirer " + n, Call(manager, "RemoveSponsor", n));
         }
         foreach (var (field, value) in new (string, object)[] { ("sponsorImages", images), ("blankSponsor", new Texture2D(2, 2)), ("addSponsorButton", add), ("removeSponsorButton", remove) })
             Set(manager, field, value);

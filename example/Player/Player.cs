@@ -136,7 +136,7 @@ public class Player
             for (int i = 0; i < t.childCount; i++)
             {
                 Transform child = t.GetChild(i);
-                bool twin = Enumerable.Range(0, t.childCount).Count(j => t.GetChild(j).name == child.name) > 1;
+                bool twin = child.name.EndsWith("(Clone)") || Enumerable.Range(0, t.childCount).Count(j => t.GetChild(j).name == child.name) > 1;
                 Visit(child.gameObject, path + "/" + (twin ? i.ToString() : child.name));
             }
         }
