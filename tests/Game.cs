@@ -17,6 +17,7 @@ public sealed class Game : IDisposable
 
     public Game(string scene)
     {
+        EndErgRace();
         Directory.CreateDirectory(Path.Combine(Dir, "config"));
         foreach (string file in Directory.GetFiles(Path.Combine(Root, "config")))
             File.Copy(file, Path.Combine(Dir, "config", Path.GetFileName(file)));
@@ -75,10 +76,27 @@ public sealed class Game : IDisposable
 
     public void Dispose()
     {
+        try { WS_Client.Instance?.CloseWebSocket(); } catch (Exception) { }
+        EndErgRace();
         Engine.Reset();
         Console.SetOut(console);
         Environment.CurrentDirectory = cwd;
         try { Directory.Delete(Dir, true); } catch (IOException) { }
+    }
+
+    /// <summary>Ends the ErgRace stand-ins that the game started.</summary>
+    public static void EndErgRace()
+    {
+        foreach (string dir in Directory.GetDirectories("/proc"))
+            if (int.TryParse(Path.GetFileName(dir), out int pid) && pid != Environment.ProcessId)
+                try
+                {
+                    if (!File.ReadAllText(Path.Combine(dir, "cmdline")).Contains("ErgRace.dll")) continue;
+                    using Process process = Process.GetProcessById(pid);
+                    process.Kill();
+                    process.WaitForExit(5000);
+                }
+                catch (Exception) { }
     }
 
     static string FindRoot()

@@ -80,10 +80,10 @@ static partial class Scenes
         Go("ErgRaceManager").AddComponent<ErgRaceManager>();
         GameObject notice = Go("NumberingNotice");
         notice.AddComponent<HideNumberingNotice>();
-        Text(notice, "Waiting", "Connexion aux ergomètres en cours...");
+        GameObject waiting = Text(notice, "Waiting", "Connexion aux ergomètres en cours...").gameObject;
         GameObject popup = Go("Popup", notice, false);
         Text(popup, "Text", "Numérotez les ergomètres sur leurs écrans, puis validez.");
-        Button(popup, "Done", "Terminé", Call(client, "SendGetNumber"), Call(notice, "SetActive", false));
+        Button(popup, "Done", "Terminé", Call(client, "SendGetNumber"), Call(notice, "SetActive", false), Call(popup, "SetActive", false), Call(waiting, "SetActive", true));
         var renumber = Add<Renumber>(Go("Renumber", settings), ("numberingNotice", notice));
         Button(renumber.gameObject, "Button", "Renuméroter", Call(renumber, "RenumberRowers"));
 
