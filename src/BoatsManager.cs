@@ -13,9 +13,9 @@ public class BoatsManager : MonoBehaviour
     {
         teams = GameObject.Find("TeamsManager").GetComponent<TeamsManager>();
 
-        // Timed races read teams.Lanes, others teams.Teams; the list read and boatTeamInfos need
-        // RowersAmount entries.
-        if (CourseParameters.Instance.Mode != CourseMode.Temps)
+        // Free races read teams.Lanes, others teams.Teams, as TeamsManager.ConfirmRace built the race;
+        // the list read and boatTeamInfos need RowersAmount entries.
+        if (CourseParameters.Instance.Mode != CourseMode.Libre)
             for (int i = 0; i < CourseParameters.Instance.RowersAmount; i++)
                 boatTeamInfos[i].SetColorAndName(teams.Teams[i].Color, teams.Teams[i].TeamName);
         else

@@ -149,8 +149,8 @@ public class ChronoMode : MonoBehaviour
 
         // Save current race results...
         List<PlayerSaveDataChrono> psd = new List<PlayerSaveDataChrono>();
-        // Discard labels line
-        sr.ReadLine();
+        // The labels line is written back with the others.
+        lines.Add(sr.ReadLine());
         while (sr.Peek() >= 0) {
             var tmpLine = sr.ReadLine().Split(';');
             // Column 9 holds the boat colour as an integer; a missing or non-numeric value throws
@@ -228,9 +228,9 @@ public class ChronoMode : MonoBehaviour
             PlayerResults tmpPr = SortResultList.GetResultByTeam(results, (BoatColor)int.Parse(tmpLine[9]));
             if (tmpPr != null) {
                 tmpLine[7] = tmpPr.Distance.ToString();
-                // Gender code 0 maps to X, 1 to F and any other value to M; first and last name
+                // Neutre maps to X, Femme to F and any other value to M; first and last name
                 // columns are swapped in the output.
-                string gender = tmpLine[2] == "0" ? "X" : tmpLine[2] == "1" ? "F" : "M";
+                string gender = tmpLine[2] == "Neutre" ? "X" : tmpLine[2] == "Femme" ? "F" : "M";
                 lines.Add(tmpLine[1] + ";" + tmpLine[0] + ";" + gender + ";" + tmpLine[3] + ";" + tmpLine[7]);
             }
         }

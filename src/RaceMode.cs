@@ -211,7 +211,8 @@ public class RaceMode : MonoBehaviour
 
         List<PlayerSaveDataRace> saveData = new List<PlayerSaveDataRace>();
         
-        reader.ReadLine();
+        // The labels line is written back with the others.
+        lines.Add(reader.ReadLine());
         while (reader.Peek() >= 0)
         {
             string[] elements = reader.ReadLine().Split(';');
@@ -290,7 +291,7 @@ public class RaceMode : MonoBehaviour
             {
                 elements[8] = result.Time.ToString("0.0");
 
-                string gender = elements[2] == "0" ? "X" : elements[2] == "1" ? "F" : "M";
+                string gender = elements[2] == "Neutre" ? "X" : elements[2] == "Femme" ? "F" : "M";
                 lines.Add(elements[1] + ";" + elements[0] + ";" + gender + ";" + elements[3] + ";" + elements[8]);
             }
         }

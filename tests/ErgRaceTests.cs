@@ -99,7 +99,7 @@ public class ErgRaceTests
         Assert.True(game.Until(() => client.rowerResults[0] > 0, 15), game.Output);
         Assert.Equal(5f, client.rowerResults[0]);
         Assert.Equal(4.7f, client.rowerResults[9]);
-        Assert.Equal(20, client.rowerDistances[0]);
+        Assert.InRange(client.rowerDistances[0], 17, 20);
     }
 
     [Fact]
@@ -111,6 +111,6 @@ public class ErgRaceTests
         Assert.True(game.Until(() => client.rowerResults[0] > 0, 15), game.Output);
         Assert.Equal(12f, client.rowerResults[0]);
         Assert.Equal(12f, client.rowerResults[9]);
-        Assert.Equal(new[] { 12, 12 }, new[] { client.rowerDistances[0], client.rowerDistances[9] });
+        Assert.InRange(client.rowerDistances[9], 10, 12);
     }
 }

@@ -22,6 +22,7 @@ public class Player
         Engine.Init(dataDir);
         Engine.RegisterScene("Login", Scenes.Login);
         Engine.RegisterScene("Menu", Scenes.Menu);
+        Engine.RegisterScene("GameScene", Scenes.GameScene);
         Engine.RegisterScene("Samples", Scenes.Samples);
     }
 

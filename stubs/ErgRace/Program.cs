@@ -103,10 +103,11 @@ class ErgRace : WebSocketBehavior
         bool falseStart = falseStarts && !falseStartDone;
         Task.Run(async () =>
         {
+            await Task.Delay(2000, token);
             Reply(RaceStatus(4, "sit ready"));
-            await Task.Delay(1500, token);
+            await Task.Delay(2000, token);
             Reply(RaceStatus(5, "attention"));
-            await Task.Delay(1500, token);
+            await Task.Delay(2000, token);
             if (falseStart)
             {
                 // The race waits for prepare again.
