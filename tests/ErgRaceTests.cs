@@ -27,8 +27,8 @@ public class ErgRaceTests
     {
         using Game game = WithErgs(4);
 
-        game.Run("click NumberingNotice/Popup/Done", "wait 0.3");
-        Assert.Equal(4, CourseParameters.Instance.ErgsConnected);
+        game.Run("click NumberingNotice/Popup/Done");
+        Assert.True(game.Until(() => CourseParameters.Instance.ErgsConnected == 4, 5), game.Output);
         Assert.True(Shown("Settings/RowerNumbers/Options/4Button") && Shown("Settings/Next"));
         Assert.False(Shown("Settings/RowerNumbers/Options/5Button"));
         Assert.True(Shown("Settings/RowerNumbers/Freeze/5Frozen"));
@@ -52,8 +52,9 @@ public class ErgRaceTests
     {
         using Game game = WithErgs(0);
 
-        game.Run("click NumberingNotice/Popup/Done", "wait 0.3");
+        game.Run("click NumberingNotice/Popup/Done");
 
+        Assert.True(game.Until(() => Shown("WebsocketCom/ErrorText"), 5), game.Output);
         Assert.Contains("WebsocketCom/ErrorText: \"Erreur de connexion aux ergomètres\"", game.Screen());
         Assert.Equal(0, CourseParameters.Instance.ErgsConnected);
     }

@@ -32,8 +32,8 @@ public class MenuListsTests
 
         game.Run("click Participants/Lines/0/Team/Remove", "click Participants/Buttons/Load", "wait 0.05");
         Assert.Contains("SaveLoadMenu/List/0/Name: \"liste\"", game.Screen());
-        game.Run("click SaveLoadMenu/List/0", "click SaveLoadMenu/Action", "wait 0.3");
-        Assert.Equal(2, LineCount);
+        game.Run("click SaveLoadMenu/List/0", "click SaveLoadMenu/Action");
+        Assert.True(game.Until(() => LineCount == 2, 5));
         Assert.Equal("Martin", Game.Get<InputResult>("Participants/Lines/0").Data.LastName);
 
         game.Run("click Participants/Buttons/Load", "type SaveLoadMenu/Name liste", "click SaveLoadMenu/Delete", "wait 0.05");
@@ -51,13 +51,14 @@ public class MenuListsTests
         Assert.Contains(";Martin;", File.ReadAllText(outside));
 
         for (int i = 0; i < 3; i++)
-            game.Run("click Participants/Buttons/Load", "click SaveLoadMenu/ImportExport", "type FileBrowser/Path " + outside, "click FileBrowser/Submit", "wait 0.3");
+        {
+            game.Run("click Participants/Buttons/Load", "click SaveLoadMenu/ImportExport", "type FileBrowser/Path " + outside, "click FileBrowser/Submit");
+            Assert.True(game.Until(() => LineCount == 1 && Game.Get<InputResult>("Participants/Lines/0").Data.LastName == "Martin", 5));
+        }
 
         Assert.True(File.Exists(Path.Combine(game.Data, "liste.csv")));
         Assert.True(File.Exists(Path.Combine(game.Data, "liste-1.csv")), game.Output);
         Assert.True(File.Exists(Path.Combine(game.Data, "liste-2.csv")));
-        Assert.Equal(1, LineCount);
-        Assert.Equal("Martin", Game.Get<InputResult>("Participants/Lines/0").Data.LastName);
     }
 
     [Fact]

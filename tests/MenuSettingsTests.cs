@@ -69,9 +69,9 @@ public class MenuSettingsTests
     public void SchoolStepListsFiltersAndHandsTheSchoolToTheLines()
     {
         using var game = Game.AtMenu();
-        game.Run("click Settings/RameEn5e", "click Settings/NoRowers", "click Settings/Next", "wait 0.2");
+        game.Run("click Settings/RameEn5e", "click Settings/NoRowers", "click Settings/Next");
 
-        Assert.Equal(4, Player.Resolve("SchoolStep/Schools").transform.childCount);
+        Assert.True(game.Until(() => Player.Resolve("SchoolStep/Schools").transform.childCount == 4, 5));
         Assert.False(Game.Get<Button>("SchoolStep/Next").interactable);
         game.Run("type SchoolStep/Search PARC", "wait 0.1");
         string[] screen = game.Screen();

@@ -102,8 +102,8 @@ public class ParticipantsTests
         Assert.Equal("Prénom;Nom;Genre;Année de Naissance;Collège;Classe;Club;Distance;Temps;Equipe", saved[0]);
         Assert.Equal(";Martin;Neutre;0;;;club;0;0;1", saved[1]);
 
-        game.Run("click Participants/Buttons/Add", "click Settings/Next", "wait 0.3");
-        Assert.Equal(2, Player.Resolve("Participants/Lines").transform.childCount);
+        game.Run("click Participants/Buttons/Add", "click Settings/Next");
+        Assert.True(game.Until(() => Player.Resolve("Participants/Lines").transform.childCount == 2 && Line(1).Data.LastName != "", 5));
         Assert.Equal(("Petit", 2), (Line(1).Data.LastName, Line(1).Data.Team));
     }
 

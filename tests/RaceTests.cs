@@ -27,7 +27,8 @@ public class RaceTests
             Environment.SetEnvironmentVariable("ERGRACE_ERGS", null);
             Environment.SetEnvironmentVariable("ERGRACE_FALSE_START", null);
         }
-        game.Run("click NumberingNotice/Popup/Done", "wait 0.3");
+        game.Run("click NumberingNotice/Popup/Done");
+        Assert.True(game.Until(() => CourseParameters.Instance.ErgsConnected == 2, 5), game.Output);
         game.Run(settings);
         if (rameEn5e) game.Run("click Settings/RameEn5e");
         game.Run("click Settings/Next", "wait 0.3");
