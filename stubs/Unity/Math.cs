@@ -7,7 +7,6 @@ namespace UnityEngine
     {
         public float x, y;
         public Vector2(float x, float y) { this.x = x; this.y = y; }
-        public static Vector2 zero => new Vector2(0, 0);
         public static Vector2 right => new Vector2(1, 0);
         public static Vector2 up => new Vector2(0, 1);
         public static Vector2 operator +(Vector2 a, Vector2 b) => new Vector2(a.x + b.x, a.y + b.y);
@@ -29,9 +28,7 @@ namespace UnityEngine
         public static Vector3 up => new Vector3(0, 1, 0);
         public static Vector3 down => new Vector3(0, -1, 0);
         public static Vector3 right => new Vector3(1, 0, 0);
-        public static Vector3 left => new Vector3(-1, 0, 0);
         public static Vector3 forward => new Vector3(0, 0, 1);
-        public static Vector3 back => new Vector3(0, 0, -1);
         public float magnitude => MathF.Sqrt(x * x + y * y + z * z);
         public float sqrMagnitude => x * x + y * y + z * z;
         public Vector3 normalized { get { float m = magnitude; return m > 1e-5f ? this / m : zero; } }
@@ -134,7 +131,6 @@ namespace UnityEngine
             float s2 = MathF.Sqrt(1f + m22 - m00 - m11) * 2f;
             return new Quaternion((m02 + m20) / s2, (m12 + m21) / s2, 0.25f * s2, (m10 - m01) / s2);
         }
-        public static Quaternion LookRotation(Vector3 forward) => LookRotation(forward, Vector3.up);
     }
 
     public struct Color : IEquatable<Color>
@@ -178,7 +174,6 @@ namespace UnityEngine
         public static int Abs(int f) => Math.Abs(f);
         public static float Max(float a, float b) => a > b ? a : b;
         public static int Max(int a, int b) => a > b ? a : b;
-        public static float Min(float a, float b) => a < b ? a : b;
         public static float Clamp(float v, float min, float max) => v < min ? min : v > max ? max : v;
         public static int Clamp(int v, int min, int max) => v < min ? min : v > max ? max : v;
         public static float Clamp01(float v) => Clamp(v, 0f, 1f);
@@ -227,7 +222,7 @@ namespace UnityEngine
             float tanV = MathF.Tan(camera.fieldOfView * Mathf.Deg2Rad / 2f), tanH = tanV * camera.aspect;
             Quaternion rot = camera.transform.rotation;
             Vector3 pos = camera.transform.position;
-            Vector3[] normals = { new Vector3(1, 0, tanH), new Vector3(-1, 0, tanH), new Vector3(0, 1, tanV), new Vector3(0, -1, tanV), Vector3.forward, Vector3.back };
+            Vector3[] normals = { new Vector3(1, 0, tanH), new Vector3(-1, 0, tanH), new Vector3(0, 1, tanV), new Vector3(0, -1, tanV), Vector3.forward, -Vector3.forward };
             float[] offsets = { 0, 0, 0, 0, -camera.nearClipPlane, camera.farClipPlane };
             Plane[] planes = new Plane[6];
             for (int i = 0; i < 6; i++)

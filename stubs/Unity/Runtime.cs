@@ -61,7 +61,6 @@ namespace UnityEngine
         static void Write(string line) { lock (gate) Console.Out.WriteLine(line); }
         public static void Log(object message) => Write(message?.ToString() ?? "Null");
         public static void LogFormat(string format, params object[] args) => Write(string.Format(format, args));
-        public static void LogWarning(object message) => Write("Warning: " + message);
         public static void LogError(object message) => Write("Error: " + message);
         public static void LogException(Exception exception) => Write("Exception: " + exception);
     }
@@ -116,8 +115,6 @@ namespace UnityEngine
         public int pixelHeight => 1080;
         public float aspect => (float)pixelWidth / pixelHeight;
 
-        public static Camera main => Engine.Roots.SelectMany(r => r.GetComponentsInChildren<Camera>()).FirstOrDefault(c => c.CompareTag("MainCamera") && c.enabled);
-
         /// <summary>A pinhole projection from the camera's transform.</summary>
         public Ray ScreenPointToRay(Vector3 pos)
         {
@@ -137,7 +134,6 @@ namespace UnityEngine
     {
         readonly Dictionary<string, float> floats = new Dictionary<string, float>();
         public void SetFloat(string name, float value) => floats[name] = value;
-        public float GetFloat(string name) => floats.TryGetValue(name, out float v) ? v : 0f;
     }
 
     public class Renderer : Component
@@ -150,7 +146,6 @@ namespace UnityEngine
         /// <summary>A copy of the renderer's materials; assigning replaces them.</summary>
         public Material[] materials { get => (Material[])m_Materials.Clone(); set => m_Materials = (Material[])value.Clone(); }
         public void SetPropertyBlock(MaterialPropertyBlock properties) => block = properties;
-        public void GetPropertyBlock(MaterialPropertyBlock properties) { }
 
         /// <summary>The mesh's bounds placed by the transform; a unit cube without a mesh.</summary>
         public Bounds bounds
@@ -257,7 +252,6 @@ namespace UnityEngine
     {
         public bool isPlaying { get; private set; }
         public void Play() => isPlaying = true;
-        public void Stop() => isPlaying = false;
     }
 
     public class Collider : Component { }
