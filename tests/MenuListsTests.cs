@@ -1,4 +1,3 @@
-using DorriTraScripts;
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;

@@ -192,9 +192,6 @@ namespace SimpleFileBrowser
         }
 
         static FileBrowser instance;
-        static Filter[] filters = new Filter[0];
-        static string defaultFilter;
-        static readonly Dictionary<string, string> quickLinks = new Dictionary<string, string>();
 
         [SerializeField] TMPro.TMP_InputField pathInput;
         [SerializeField] TMPro.TextMeshProUGUI titleText;
@@ -203,9 +200,10 @@ namespace SimpleFileBrowser
         public static string[] Result { get; private set; }
         public static bool IsOpen => instance != null && instance.gameObject.activeSelf;
 
-        public static bool SetFilters(bool showAllFilesFilter, params Filter[] newFilters) { filters = newFilters; return true; }
-        public static bool SetDefaultFilter(string filter) { defaultFilter = filter; return true; }
-        public static bool AddQuickLink(string name, string path, Sprite icon = null) { quickLinks[name] = path; return true; }
+        /// <summary>The dialog takes a typed path: filters and quick links change nothing in it.</summary>
+        public static bool SetFilters(bool showAllFilesFilter, params Filter[] newFilters) => true;
+        public static bool SetDefaultFilter(string filter) => true;
+        public static bool AddQuickLink(string name, string path, Sprite icon = null) => true;
 
         public static IEnumerator WaitForLoadDialog(PickMode pickMode, bool allowMultiSelection = false, string initialPath = null, string initialFilename = null, string title = "Load", string loadButtonText = "Select")
             => Show(initialPath, initialFilename, title);
