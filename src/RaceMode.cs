@@ -187,7 +187,7 @@ public class RaceMode : MonoBehaviour
     {
         float mins = Mathf.Floor(time / 60);
         float secs = time - (mins * 60);
-        float millis = Mathf.Floor((time - Mathf.Floor(time)) * 10);
+        float millis = Mathf.Floor(time * 10 + 0.01f) % 10;
 
         return (mins < 10 ? "0" : "") + ((int)mins) + "\'" + (secs >= 10 ? "" : "0") + ((int)secs) + "\"" + ((int)millis);
     }

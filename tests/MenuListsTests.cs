@@ -80,6 +80,7 @@ public class MenuListsTests
         for (int i = 0; i < 2; i++)
             game.Run("click Participants/Buttons/Add", "type Participants/Lines/" + i + "/Identity/FirstName Rameur" + i, "click Participants/Lines/" + i + "/Team/TeamPicker/" + (i + 1));
 
+        Assert.False(Shown("Participants/Buttons/CantLaunch"));
         game.Run("click Participants/Buttons/Next");
         string[] screen = game.Screen();
         Assert.Contains("Lanes/Teams/0/Lines/Scroll/Panel/0: \"Rameur0\"", screen);

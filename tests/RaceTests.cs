@@ -72,7 +72,7 @@ public class RaceTests
         Assert.Equal(Text("Boat2/NameRank"), Text("Boat2/OffScreen/Marker/NameRank"));
         Assert.True(game.Until(() => Shown("EndScreen/Buttons"), 45), game.Output);
 
-        Assert.Matches("^00'21\"[23]$", Text("EndScreen/Ranking/Result1/Result"));
+        Assert.Equal("00'21\"3", Text("EndScreen/Ranking/Result1/Result"));
         Assert.Equal(("Bob", Color.blue), (Text("EndScreen/Ranking/Result1/Team"), Game.Get<RawImage>("EndScreen/Ranking/Result1/Color").color));
         Assert.Equal(("00'25\"0", "Ana"), (Text("EndScreen/Ranking/Result2/Result"), Text("EndScreen/Ranking/Result2/Team")));
         Assert.False(Shown("EndScreen/Ranking/Result3"));

@@ -250,7 +250,7 @@ static partial class Scenes
         GameObject lanes = Go("Lanes", null, false);
         GameObject nextButton = Button(buttons, "Next", "Suivant", Call(data, "HideDataManager"), Call(lanes, "SetActive", true)).gameObject;
         GameObject launch = Button(buttons, "Launch", "Lancer la course", Call(data, "Launch")).gameObject;
-        GameObject cantLaunch = Text(buttons, "CantLaunch", "Le nombre d'équipes doit être égal au nombre de rameurs").gameObject;
+        GameObject cantLaunch = Text(buttons, "CantLaunch", "Le nombre d'équipes doit être égal au nombre de rameurs", false).gameObject;
         foreach (var (field, value) in new (string, object)[] { ("resultPrefab", line), ("lineContainer", lines.transform), ("scrollbar", Go("Scrollbar", participants).AddComponent<Scrollbar>()),
             ("teamsManager", teams), ("nextButton", nextButton), ("launchButton", launch), ("cantLaunchText", cantLaunch), ("childFilterResults", filter), ("loadingScreen", loading) })
             Set(data, field, value);
