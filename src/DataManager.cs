@@ -174,7 +174,9 @@ public class DataManager : MonoBehaviour
         _results = new List<InputResult>();
 
         float frameStart = Time.realtimeSinceStartup;
-        foreach (Transform child in lineContainer)
+        // Walks a copy of the children: the destroyed lines leave lineContainer at the end of a
+        // frame, which would shift the indices of a live walk after a yield.
+        foreach (Transform child in lineContainer.Cast<Transform>().ToList())
         {
             // Releases the team first so TeamsManager forgets the name before the line is
             // destroyed.
@@ -366,8 +368,10 @@ public class DataManager : MonoBehaviour
 
         // The file is read on a worker thread; only plain lists are filled there, and the Unity
         // objects are built back on the main thread through the coroutine.
+        // A missing file (first launch) gives an empty table.
         await Task.Run(() =>
         {
+            if (!File.Exists(path)) return;
             StreamReader sr = new StreamReader(path);
 
             int readCount = 1;
@@ -409,8 +413,8 @@ public class DataManager : MonoBehaviour
         while (sr.Peek() >= 0)
         {
             var splitedString = sr.ReadLine().Split(';');
-            // Skips the header row by its column name; every line needs at least three ';' fields.
-            if (splitedString[2] == "Nom_etablissement") continue;
+            // Skips the header row by its column name, and lines with fewer than three ';' fields.
+            if (splitedString.Length < 3 || splitedString[2] == "Nom_etablissement") continue;
             result.Add(splitedString[2]);
         }
         sr.Close();

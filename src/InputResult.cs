@@ -64,17 +64,17 @@ public class InputResult : MonoBehaviour
     /// </summary>
     public void SetGenre() => Data.Gender = (Genre)(genre.value - 1);
     /// <summary>
-    /// int.Parse throws on empty or non-numeric text; negative values become 0.
+    /// Empty or non-numeric text and negative values become 0.
     /// </summary>
-    public void SetBirthYear() => Data.Birthyear = int.Parse(birthYear.text) < 0 ? 0 : int.Parse(birthYear.text);
+    public void SetBirthYear() => Data.Birthyear = int.TryParse(birthYear.text, out int year) && year > 0 ? year : 0;
     public void SetClass() => Data.Class = schoolclass.text.Replace(';', ',');
     public void SetClub() => Data.Club = ClubManager.Instance?.Club;
     public void SetSchool() => Data.School = SchoolSelector.Instance.schoolSelected;
     /// <summary>
-    /// Same rule as SetBirthYear: negative becomes 0, and empty text throws.
+    /// Same rule as SetBirthYear: empty text and negative values become 0.
     /// </summary>
-    public void SetDistance() => Data.Distance = int.Parse(distance.text) < 0 ? 0 : int.Parse(distance.text);
-    public void SetTime() => Data.Time = int.Parse(time.text) < 0 ? 0 : int.Parse(time.text);
+    public void SetDistance() => Data.Distance = int.TryParse(distance.text, out int meters) && meters > 0 ? meters : 0;
+    public void SetTime() => Data.Time = int.TryParse(time.text, out int seconds) && seconds > 0 ? seconds : 0;
 
     /// <summary>
     /// Set team color and remove name from teamManager if the value is Zero.

@@ -102,13 +102,14 @@ public class JsonDataManager : MonoBehaviour
     /// </summary>
     public void SendAllJsons(string url)
     {
-        // The send screen opens before the URL check, so an empty URL leaves it open with the
-        // loading screen showing.
+        // The send screen opens before the URL check, so an empty URL shows it with the failure
+        // screen.
         sendScreen.SetActive(true);
 
         if (url == "")
         {
             Debug.LogError("Aucune URL entrée");
+            UploadFail();
             return;
         }
 
@@ -119,11 +120,13 @@ public class JsonDataManager : MonoBehaviour
 
     public void UploadSucces(){
         loadingScreen.SetActive(false);
-        succesScreen.SetActive(true);
+        // Once a file has failed, the send stays a failure.
+        succesScreen.SetActive(!failScreen.activeSelf);
     }
 
     public void UploadFail(){
         loadingScreen.SetActive(false);
+        succesScreen.SetActive(false);
         failScreen.SetActive(true);
     }
 
@@ -150,11 +153,11 @@ public class JsonDataManager : MonoBehaviour
         // Recupère tous les fichiers .json du dossier de données
         string[] jsonFiles = Directory.GetFiles(Application.persistentDataPath, "*.json");
 
-        // With no files, the coroutine stops while the loading screen stays visible and neither
-        // event fires.
+        // With no files, nothing is sent and the failure screen shows.
         if (jsonFiles.Length == 0)
         {
             Debug.LogError("Aucun fichier JSON à envoyer");
+            uploadFailed?.Invoke();
             yield break;
         }
 
@@ -197,8 +200,7 @@ public class JsonDataManager : MonoBehaviour
             }
             else
             {
-                // Fires once per file, so with several files the success screen can appear even
-                // when a later file fails.
+                // Fires once per file; the success screen shows only while no file has failed.
                 uploadFinished?.Invoke();
                 Debug.Log("Fichier JSON envoyé avec succès : " + jsonPath);
                 Debug.Log("Réponse du serveur : " + www.downloadHandler.text);

@@ -25,7 +25,7 @@ public class QuickExport : MonoBehaviour {
 
     private IEnumerator ShowSaveDialogCoroutine( bool rameEn5eme = false )
         {
-            yield return FileBrowser.WaitForSaveDialog( FileBrowser.PickMode.FilesAndFolders, false, null, "data", "Exporter", "Exporter" );
+            yield return FileBrowser.WaitForSaveDialog( FileBrowser.PickMode.Files, false, null, "data", "Exporter", "Exporter" );
 
             if( FileBrowser.Success )
             {

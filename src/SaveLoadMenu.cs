@@ -150,7 +150,7 @@ public class SaveLoadMenu : MonoBehaviour
 
 	private IEnumerator ShowLoadDialogCoroutine()
 		{
-			yield return FileBrowser.WaitForLoadDialog( FileBrowser.PickMode.FilesAndFolders, false, null, null, "Importer", "Importer" );
+			yield return FileBrowser.WaitForLoadDialog( FileBrowser.PickMode.Files, false, null, null, "Importer", "Importer" );
 
 			if( FileBrowser.Success )
 			{
@@ -179,7 +179,7 @@ public class SaveLoadMenu : MonoBehaviour
 	private IEnumerator ShowSaveDialogCoroutine()
         {
             // The typed save name is offered as the default file name.
-            yield return FileBrowser.WaitForSaveDialog( FileBrowser.PickMode.FilesAndFolders, false, null, nameInput.text, "Exporter", "Exporter");
+            yield return FileBrowser.WaitForSaveDialog( FileBrowser.PickMode.Files, false, null, nameInput.text, "Exporter", "Exporter");
 
             if( FileBrowser.Success )
 			{

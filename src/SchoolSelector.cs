@@ -137,8 +137,8 @@ public class SchoolSelector : MonoBehaviour
         {
             string[] line = (await reader.ReadLineAsync()).Split(';');
             // The name is the third field of a semicolon-separated line. The header row is skipped
-            // by its column title. A line with fewer than three fields throws.
-            if (line[2] != "Nom_etablissement")
+            // by its column title, and so is a line with fewer than three fields.
+            if (line.Length > 2 && line[2] != "Nom_etablissement")
             {
                 list.Add(line[2]);
             }

@@ -51,13 +51,14 @@ public class TeamsManager : MonoBehaviour
     public void SetNameInTeam(int teamID, string name, int customID)
     {
         if (teamID <= 0) return;
+        // The key joins the name and the line's order with ';', which no name holds.
         // Déjà utilisé
-        if (NameToTeam.ContainsKey(name + customID.ToString()))
+        if (NameToTeam.ContainsKey(name + ";" + customID))
         {
             RemoveName(name, customID);
         }
 
-        NameToTeam.Add(name + customID.ToString(), teamID);
+        NameToTeam.Add(name + ";" + customID, teamID);
         Debug.LogFormat("Set name {0}{1} for key {2} in NameToTeam dictionnary", name, customID, teamID);
 
         // Chercher la team prédéfinie
@@ -81,13 +82,13 @@ public class TeamsManager : MonoBehaviour
 
     public void RemoveName(string name, int customID)
     {
-        if (!NameToTeam.ContainsKey(name + customID.ToString()))
+        if (!NameToTeam.ContainsKey(name + ";" + customID))
         {
             return;
         }
 
-        int team = NameToTeam[name + customID.ToString()];
-        NameToTeam.Remove(name + customID.ToString());
+        int team = NameToTeam[name + ";" + customID];
+        NameToTeam.Remove(name + ";" + customID);
 
         Debug.LogFormat("Removed name {0}{1} for key {2} in NameToTeam dictionnary", name, customID, team);
         for (int i = 0; i < Teams.Count; i++)

@@ -13,6 +13,7 @@ public class UploadButton : MonoBehaviour {
         string configPath= System.IO.Path.Combine(System.Environment.CurrentDirectory, "config/serverUrl.txt");
         System.IO.StreamReader sr = System.IO.File.OpenText(configPath);
         string serverUrl = sr.ReadLine();
+        sr.Close();
         JsonDataManager.instance.SendAllJsons(serverUrl);
     }
 }

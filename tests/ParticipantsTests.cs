@@ -1,5 +1,6 @@
 using TMPro;
 using UnityEngine;
+using UnityEngine.StandIn;
 using UnityEngine.UI;
 using Xunit;
 
@@ -21,6 +22,7 @@ public class ParticipantsTests
     public void AddGivesFreeTeamsAndTypedFieldsAndTeamsReachTheLine()
     {
         using Game game = WithLines(2, 3);
+        Assert.False(Shown("Participants/Loading"));
         Assert.Equal(new[] { 1, 2, 0 }, new[] { Line(0).Data.Team, Line(1).Data.Team, Line(2).Data.Team });
         Assert.Equal(new[] { "1", "2", "" }, new[] { Line(0).TeamNumber.text, Line(1).TeamNumber.text, Line(2).TeamNumber.text });
 
@@ -29,6 +31,8 @@ public class ParticipantsTests
             "type " + p + "Identity/BirthYear 2012", "type " + p + "School/Class 5e;B", "type " + p + "School/Distance 1200", "type " + p + "School/Time 300");
         DataResult data = Line(2).Data;
         Assert.Equal(("Zoé,Ana", "Du,rand", Genre.Femme, 2012, "5e,B", 1200, 300, "club"), (data.FirstName, data.LastName, data.Gender, data.Birthyear, data.Class, data.Distance, data.Time, data.Club));
+        game.Run("type " + p + "Identity/BirthYear", "type " + p + "School/Distance", "type " + p + "School/Time");
+        Assert.Equal((0, 0, 0), (Line(2).Data.Birthyear, Line(2).Data.Distance, Line(2).Data.Time));
 
         game.Run("click " + p + "Team/TeamPicker/5");
         Assert.Equal(new Color(0.5f, 0, 1), Game.Get<Image>(p + "Team/TeamImage").color);
@@ -105,6 +109,23 @@ public class ParticipantsTests
         game.Run("click Participants/Buttons/Add", "click Settings/Next");
         Assert.True(game.Until(() => Player.Resolve("Participants/Lines").transform.childCount == 2 && Line(1).Data.LastName != "", 5));
         Assert.Equal(("Petit", 2), (Line(1).Data.LastName, Line(1).Data.Team));
+    }
+
+    [Fact]
+    public void ComingBackToALongTableLoadsEachLineOnce()
+    {
+        using Game game = Game.AtMenu();
+        File.WriteAllLines(Path.Combine(game.Data, "tmp.tmp"), Enumerable.Range(0, 400).Select(i => "R" + i + ";Nom;Homme;2012;;;club;0;0;0"));
+        game.Participants(2);
+        Assert.True(game.Until(() => !Shown("Participants/Loading"), 10));
+
+        // Two frames in a row, as on a fast machine: the table is cleared over several frames.
+        game.Run("click Participants/Buttons/Back");
+        Engine.Frame();
+        Engine.Frame();
+        game.Run("click Settings/Next");
+        Assert.True(game.Until(() => !Shown("Participants/Loading"), 10));
+        Assert.Equal(400, Player.Resolve("Participants/Lines").transform.childCount);
     }
 
     [Fact]

@@ -48,21 +48,24 @@ public class UploadTests
     }
 
     [Fact]
-    public void FailedUploadKeepsTheFilesAndNothingIsSentWithoutFiles()
+    public void FailedUploadKeepsTheFilesAndNoFileOrNoUrlFails()
     {
         using Game game = Game.AtMenu();
 
         game.Run("click Bar/Upload", "wait 0.2");
         Assert.Contains("Aucun fichier JSON à envoyer", game.Output);
-        Assert.False(Shown("JsonDataManager/SendScreen/Fail") || Shown("JsonDataManager/SendScreen/Success"));
+        Assert.True(Shown("JsonDataManager/SendScreen/Fail") && !Shown("JsonDataManager/SendScreen/Loading") && !Shown("JsonDataManager/SendScreen/Success"));
 
-        string[] files = SaveFiles(game);
-        game.Run("click Bar/Upload");
-        Assert.True(game.Until(() => Shown("JsonDataManager/SendScreen/Fail"), 10), game.Output);
-        Assert.All(files, f => Assert.True(File.Exists(f)));
-
+        string url = File.ReadAllText(game.Config("serverUrl.txt"));
         File.WriteAllText(game.Config("serverUrl.txt"), "\n");
         game.Run("click JsonDataManager/SendScreen/Fail/OK", "click Bar/Upload");
         Assert.Contains("Aucune URL entrée", game.Output);
+        Assert.True(Shown("JsonDataManager/SendScreen/Fail") && !Shown("JsonDataManager/SendScreen/Loading"));
+
+        File.WriteAllText(game.Config("serverUrl.txt"), url);
+        string[] files = SaveFiles(game);
+        game.Run("click JsonDataManager/SendScreen/Fail/OK", "click Bar/Upload");
+        Assert.True(game.Until(() => Shown("JsonDataManager/SendScreen/Fail"), 10), game.Output);
+        Assert.All(files, f => Assert.True(File.Exists(f)));
     }
 }

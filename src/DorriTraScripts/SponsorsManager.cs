@@ -48,11 +48,14 @@ namespace DorriTraScripts
         public void RemoveSponsor(int i)
         {
             // i is 1-based.
+            if (sponsorImages[i - 1].texture != blankSponsor) Destroy(sponsorImages[i - 1].texture);
             sponsorImages[i - 1].texture = blankSponsor;
+            // Only a slot that held a logo lowers the count.
             if (File.Exists(Path.Combine(Environment.CurrentDirectory, paths[i - 1])))
+            {
                 File.Delete(Path.Combine(Environment.CurrentDirectory, paths[i - 1]));
-
-            SponsorsNumber--;
+                SponsorsNumber--;
+            }
         }
 
         public void AddSponsor(int i)
@@ -65,7 +68,7 @@ namespace DorriTraScripts
 
         private System.Collections.IEnumerator ShowAddSponsorDialogCoroutine(int i)
         {
-            yield return FileBrowser.WaitForLoadDialog(FileBrowser.PickMode.FilesAndFolders, false, null, null, "Ajouter", "Ajouter");
+            yield return FileBrowser.WaitForLoadDialog(FileBrowser.PickMode.Files, false, null, null, "Ajouter", "Ajouter");
             if (FileBrowser.Success)
             {
                 // Copies the chosen file onto the slot's path, whatever its extension, then
@@ -82,6 +85,8 @@ namespace DorriTraScripts
             SponsorsNumber = 0;
             for (int i = 0; i < 4; i++)
             {
+                // The texture loaded before is released before the slot is filled again.
+                if (sponsorImages[i].texture != blankSponsor) Destroy(sponsorImages[i].texture);
                 Texture2D tex = null;
                 if (File.Exists(Path.Combine(Environment.CurrentDirectory, paths[i])))
                 {

@@ -107,8 +107,8 @@ namespace UnityEngine.StandIn
             RunCoroutines(false);
             foreach (Behaviour b in behaviours)
                 if (b.started && Live(b)) Send(b, "LateUpdate");
-            RunCoroutines(true);
             ProcessDestroys();
+            RunCoroutines(true);
             if (pendingScene != null) DoLoadScene(pendingScene);
             Input.EndFrame();
             LastFrameSeconds = Now - start;
@@ -296,6 +296,7 @@ namespace UnityEngine.StandIn
         static void DestroyNow(Object target)
         {
             if (target.destroyed) return;
+            if (!(target is GameObject || target is Component)) { target.destroyed = true; return; }
             if (target is Component component && !(component is Transform))
             {
                 if (component is Behaviour b && b.awoken)

@@ -177,8 +177,11 @@ namespace UnityEngine
             return current;
         }
 
-        /// <summary>Walks a snapshot, so children destroyed or moved during the walk are still visited.</summary>
-        public IEnumerator GetEnumerator() => children.ToList().GetEnumerator();
+        /// <summary>Walks the children by index as they are at each step: a child that leaves during the walk shifts the later ones.</summary>
+        public IEnumerator GetEnumerator()
+        {
+            for (int i = 0; i < childCount; i++) yield return GetChild(i);
+        }
     }
 
     public class RectTransform : Transform

@@ -192,6 +192,7 @@ namespace SimpleFileBrowser
         }
 
         static FileBrowser instance;
+        static PickMode pickMode;
 
         [SerializeField] TMPro.TMP_InputField pathInput;
         [SerializeField] TMPro.TextMeshProUGUI titleText;
@@ -206,13 +207,14 @@ namespace SimpleFileBrowser
         public static bool AddQuickLink(string name, string path, Sprite icon = null) => true;
 
         public static IEnumerator WaitForLoadDialog(PickMode pickMode, bool allowMultiSelection = false, string initialPath = null, string initialFilename = null, string title = "Load", string loadButtonText = "Select")
-            => Show(initialPath, initialFilename, title);
+            => Show(pickMode, initialPath, initialFilename, title);
 
         public static IEnumerator WaitForSaveDialog(PickMode pickMode, bool allowMultiSelection = false, string initialPath = null, string initialFilename = null, string title = "Save", string saveButtonText = "Save")
-            => Show(initialPath, initialFilename, title);
+            => Show(pickMode, initialPath, initialFilename, title);
 
-        static IEnumerator Show(string initialPath, string initialFilename, string title)
+        static IEnumerator Show(PickMode mode, string initialPath, string initialFilename, string title)
         {
+            pickMode = mode;
             if (instance == null)
             {
                 var root = new GameObject("FileBrowser", typeof(RectTransform));
@@ -241,7 +243,8 @@ namespace SimpleFileBrowser
 
         public void OnSubmitButtonClicked()
         {
-            if (pathInput.text == "") return;
+            // A folder is not a file: in Files mode the dialog stays open on it.
+            if (pathInput.text == "" || (pickMode == PickMode.Files && Directory.Exists(pathInput.text))) return;
             Result = new[] { Path.GetFullPath(pathInput.text) };
             Success = true;
             gameObject.SetActive(false);
