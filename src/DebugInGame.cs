@@ -41,12 +41,13 @@ public class DebugInGame : MonoBehaviour
 
     void Start()
     {
-        // Hiding shifts the containers 1000 units down instead of deactivating them, so ToggleHide
-        // must shift them by the same amount to restore them.
+        // Starting hidden shifts the containers as ToggleHide does, instead of deactivating them,
+        // so the next toggle restores them.
         if (!show)
         {
             linesContainer.position += 1000 * Vector3.down;
-            toggleMessageContainer.position += 1000 * Vector3.down;
+            toggleMessageContainer.position += 1000 * Vector3.up;
+            hidden = true;
         }
     }
 
@@ -127,9 +128,8 @@ public class DebugInGame : MonoBehaviour
 
     public void ShowCopiedMessage()
     {            
-        // DOTween.Clear kills every tween in the app, not only this fade, so a repeated call
-        // restarts the fade from opaque white.
-        DOTween.Clear();
+        // Kills only this message's fade, so a repeated call restarts it from opaque white.
+        copiedToClipBoardMessage.DOKill();
         copiedToClipBoardMessage.color = Color.white;
         copiedToClipBoardMessage.DOColor(Color.clear, 2.5f);
     }

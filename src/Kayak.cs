@@ -32,7 +32,8 @@ public class Kayak : MonoBehaviour
             while (timer > 0)
             {
                 timer -= Time.deltaTime;
-                currentSpeed -= Time.deltaTime * (speed / currentSpeed) * 2;
+                // The kayak glides to a stop and waits there for the next stroke.
+                currentSpeed = Mathf.Max(0, currentSpeed - Time.deltaTime * (speed / currentSpeed) * 2);
                 transform.position += new Vector3(0, 0, currentSpeed * Time.deltaTime);
                 yield return new WaitForEndOfFrame();
             }

@@ -23,7 +23,9 @@ public class PathCreator : MonoBehaviour {
             // Fraction along the path, clamped to 0..1: start (0,0,0), end (0,0,100), x = 50 gives
             // 0.5.
             float progress = Mathf.Clamp01(Vector3.Dot(pathDirection, new Vector3(0, 0, x) - pathStart) / pathLength);
-            float centerY = terrain.terrainData.GetInterpolatedHeight(Mathf.Lerp(pathStart.x, pathEnd.x, progress), Mathf.Lerp(pathStart.z, pathEnd.z, progress)) + pathHeightOffset;
+            // The path is in heightmap samples and the lookup takes 0..1 coordinates; its height in
+            // world units is turned back into the heightmap's 0..1 range.
+            float centerY = (terrain.terrainData.GetInterpolatedHeight(Mathf.Lerp(pathStart.x, pathEnd.x, progress) / (terrainSize - 1), Mathf.Lerp(pathStart.z, pathEnd.z, progress) / (terrainSize - 1)) + pathHeightOffset) / terrain.terrainData.size.y;
 
 
             for (int z = 0; z < terrainSize; z++) {

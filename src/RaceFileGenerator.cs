@@ -29,11 +29,11 @@ public class RaceFileGenerator : MonoBehaviour
             writer.WriteLine("\t\t\t{");
             writer.WriteLine("\t\t\t\t\"class_name\": \"\",");
             writer.WriteLine("\t\t\t\t\"lane_number\": " + (i + 1) + ",");
-            // Names are written without escaping, so a quote or backslash in a name produces
-            // invalid JSON.
-            writer.WriteLine("\t\t\t\t\"name\": \"" + TeamNames[i] + "\",");
+            // A quote or backslash in a name is escaped, as JSON strings need.
+            writer.WriteLine("\t\t\t\t\"name\": \"" + TeamNames[i].Replace("\\", "\\\\").Replace("\"", "\\\"") + "\",");
             writer.WriteLine("\t\t\t\t\"participants\": [ { \"name\": \"\" } ]");
-            writer.WriteLine("\t\t\t}");
+            // A comma between boats only, as in GenerateString.
+            writer.WriteLine(i < RowersAmount - 1 ? "\t\t\t}," : "\t\t\t}");
         }
 
         writer.WriteLine("\t],");
@@ -71,7 +71,7 @@ public class RaceFileGenerator : MonoBehaviour
         {
             fileData += "{\"class_name\":\"\",";
             fileData += "\"lane_number\":" + (i + 1) + ",";
-            fileData += "\"name\":\"" + TeamNames[i] + "\",";
+            fileData += "\"name\":\"" + TeamNames[i].Replace("\\", "\\\\").Replace("\"", "\\\"") + "\",";
             fileData += "\"participants\":[{\"name\":\"\"}]}";
             // Adds a comma between boats only, so there is no trailing comma; with zero rowers the
             // boats array is empty.

@@ -68,7 +68,8 @@ public class SportyProfiler :MonoBehaviour
     }
 
     /// <summary>
-    /// Averages over the recorder's capacity. Zero capacity returns 0 instead of dividing by zero.
+    /// Averages over the samples recorded so far, at most the recorder's capacity. Zero capacity or
+    /// no sample yet returns 0 instead of dividing by zero.
     /// </summary>
     static double GetRecorderFrameAverage(ProfilerRecorder recorder)
     {
@@ -81,10 +82,10 @@ public class SportyProfiler :MonoBehaviour
         {
             // stackalloc needs the unsafe block. The capacity here is small (15 for frame time).
             var samples = stackalloc ProfilerRecorderSample[samplesCount];
-            recorder.CopyTo(samples, samplesCount);
+            samplesCount = recorder.CopyTo(samples, samplesCount);
             for (var i = 0; i < samplesCount; ++i)
                 r += samples[i].Value;
-            r /= samplesCount;
+            r /= Mathf.Max(samplesCount, 1);
         }
 
         return r;

@@ -84,12 +84,12 @@ public class WS_Client : MonoBehaviour
         int currentTries = 0;
 
         ws = new WebSocket("ws://localhost:443");
-        // The parser sets comState, and the raw text is kept in outputMsg for Update to parse the
-        // lane data.
+        // The raw text is kept in outputMsg for Update to parse the lane data, before the parser
+        // sets the comState that makes Update read it.
         ws.OnMessage += (sender, e) =>
         {
-            ParseSocketMessage(e.Data);
             this.outputMsg = e.Data;
+            ParseSocketMessage(e.Data);
         };
 
         // Each attempt waits 1 s first, so with the default 50 tries the wait lasts about 50 s
@@ -102,8 +102,8 @@ public class WS_Client : MonoBehaviour
         }
         while (!ws.IsAlive && currentTries < MaxConnectionTries);
 
-        // Reaching the try limit counts as a failure.
-        if (currentTries == MaxConnectionTries)
+        // A socket still closed after the last try counts as a failure.
+        if (!ws.IsAlive)
         {
             this.comState = ComState.ErrorConnectionNotOpen;
             Debug.LogError("Connection Time Exceeded");
@@ -171,8 +171,10 @@ public class WS_Client : MonoBehaviour
             StartCoroutine(NumberRowers());
         }
 
+        // Switching to Prepare first means only one Prepare is started per warmup message.
         if (this.comState == ComState.ReadyToPrepare)
         {
+            this.comState = ComState.Prepare;
             StartCoroutine(Prepare());
         }
 
@@ -237,8 +239,9 @@ public class WS_Client : MonoBehaviour
 
             } while (laneIndex != -1);
 
-            // Returns to Racing so the next race_data message triggers another update.
-            this.comState = ComState.Racing;
+            // Returns to Racing so the next race_data message triggers another update, unless a
+            // message that arrived meanwhile set another state.
+            if (this.comState == ComState.ReceiveDataUpdate) this.comState = ComState.Racing;
         }
 
         if (this.comState == ComState.ReceiveDataResults)
@@ -266,7 +269,7 @@ public class WS_Client : MonoBehaviour
                 }
 
             } while (laneIndex != -1);
-            this.comState = ComState.Racing;
+            if (this.comState == ComState.ReceiveDataResults) this.comState = ComState.Racing;
         }
 
         if (this.comState == ComState.ReceiveNumbering)

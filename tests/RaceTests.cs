@@ -71,6 +71,7 @@ public class RaceTests
         Assert.InRange(int.Parse(Text("Boat1/Distance").Split(' ')[0]), 1, 99);
         Assert.Equal(Text("Boat2/NameRank"), Text("Boat2/OffScreen/Marker/NameRank"));
         Assert.True(game.Until(() => Shown("EndScreen/Buttons"), 45), game.Output);
+        Assert.Equal(1, game.Output.Split("[SENT] Prepare").Length - 1);
 
         Assert.Equal("00'21\"3", Text("EndScreen/Ranking/Result1/Result"));
         Assert.Equal(("Bob", Color.blue), (Text("EndScreen/Ranking/Result1/Team"), Game.Get<RawImage>("EndScreen/Ranking/Result1/Color").color));
@@ -161,6 +162,7 @@ public class RaceTests
         Assert.Equal(Color.red, Game.Get<RawImage>("EndScreen/Ranking/Result1/Color").color);
         Assert.Equal(Color.blue, Game.Get<RawImage>("EndScreen/Ranking/Result2/Color").color);
         Assert.Equal(0f, Game.Get<Animator>("Boat1/Rower").speed);
+        Assert.True(Player.Resolve("Kayak").transform.position.z > 0);
     }
 
     [Fact]

@@ -27,6 +27,8 @@ namespace DorriTraScripts
         {
             for (int i = 0; i < 4; i++)
             {
+                // The texture of the previous enable is released before the file is read again.
+                if (sponsorImages[i].texture != blankSponsor) Destroy(sponsorImages[i].texture);
                 Texture2D tex = null;
                 // A missing file leaves the slot showing blankSponsor.
                 if (File.Exists(Path.Combine(Environment.CurrentDirectory, paths[i])))
