@@ -368,10 +368,9 @@ public class DataManager : MonoBehaviour
 
         // The file is read on a worker thread; only plain lists are filled there, and the Unity
         // objects are built back on the main thread through the coroutine.
-        // A missing file (first launch) gives an empty table.
         await Task.Run(() =>
         {
-            if (!File.Exists(path)) return;
+            if (!File.Exists(path)) return; // A missing file (first launch) gives an empty table.
             StreamReader sr = new StreamReader(path);
 
             int readCount = 1;
